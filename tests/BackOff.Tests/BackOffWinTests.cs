@@ -246,10 +246,11 @@ namespace BackOff.Tests
 
 		/// <summary>
 		/// Runs action while a timer hands each modal form that opens to onDialog, then presses its
-		/// OK button.
+		/// OK button. A failure there closes the form and is thrown once action returns.
 		/// </summary>
 		private static void withDialogs(Action<Form> onDialog, Action action)
 		{
+			Exception failure = null;
 			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
 			{
 				timer.Interval = 100;
@@ -257,12 +258,24 @@ namespace BackOff.Tests
 				{
 					foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList())
 					{
-						onDialog(dialog);
-						dialog.AcceptButton.PerformClick();
+						try
+						{
+							onDialog(dialog);
+							dialog.AcceptButton.PerformClick();
+						}
+						catch (Exception exception)
+						{
+							failure = exception;
+							dialog.Close();
+						}
 					}
 				};
 				timer.Start();
 				action();
+			}
+			if (failure != null)
+			{
+				throw failure;
 			}
 		}
 
