@@ -13,7 +13,8 @@ namespace BackOff.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Drives the real BackOffWin with a prefs file in a config folder of its own, under MONO_IOMAP=all.
+	/// Drives the real BackOffWin with the stand-in prefs file in a config folder of its own, under
+	/// MONO_IOMAP=all.
 	/// </summary>
 	public class BackOffWinTests : IDisposable
 	{
@@ -35,6 +36,7 @@ namespace BackOff.Tests
 			Environment.SetEnvironmentVariable("BACKOFF_BROWSER_LOG", Path.Combine(this.config, "browser.log"));
 			this.prefFile = Path.Combine(this.config, "Apple Computer/iTunes/iTunesPrefs.xml");
 			Directory.CreateDirectory(Path.GetDirectoryName(this.prefFile));
+			File.WriteAllText(this.prefFile, this.stubPrefs);
 		}
 
 		public void Dispose()
@@ -59,6 +61,7 @@ namespace BackOff.Tests
 		[Fact]
 		public void StartWithoutPrefsSaysSoAndShowsOn()
 		{
+			File.Delete(this.prefFile);
 			List<string> captions = new List<string>();
 			BackOffWin win = null;
 			withDialogs(dialog => captions.Add(dialog.Text), () => win = new BackOffWin());
@@ -70,7 +73,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void TurnOffInsertsTheKeyAndTurnOnRemovesIt()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			using (BackOffWin win = new BackOffWin())
 			{
 				win.Show();
@@ -101,7 +103,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void TurnOffWhileITunesRunsLeavesPrefsAlone()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			string iTunes = Path.Combine(this.config, "iTunes");
 			File.Copy("/bin/sleep", iTunes);
 			List<string> captions = new List<string>();
@@ -119,7 +120,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void QuitEndsTheProgram()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			BackOffWin win = new BackOffWin();
 			win.Shown += (sender, e) => field<ToolStripMenuItem>(win, "quitBackOffToolStripMenuItem").PerformClick();
 			Application.Run(win);
@@ -129,7 +129,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void AboutShowsNameAndVersionUntilOk()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			List<string> seen = new List<string>();
 			using (BackOffWin win = new BackOffWin())
 			{
@@ -147,7 +146,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void LinksAndHelpOpenTheirPagesInTheBrowser()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			withBrowser("\"" + repo + "/stubs/browser\" \"%1\"", () =>
 			{
 				using (BackOffWin win = new BackOffWin())
@@ -163,7 +161,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void WithoutABrowserALinkSaysSo()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			List<string> captions = new List<string>();
 			withBrowser(null, () =>
 			{
@@ -178,7 +175,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void NewerVersionShowsAtStartAndByHandWithItsDownloadPage()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			List<string> messages = new List<string>();
 			withServer("4 1.10 http://www.privaza.example/download\n", () => withBrowser("\"" + repo + "/stubs/browser\" \"%1\"", () =>
 			{
@@ -202,7 +198,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void LatestVersionShowsOnlyByHandWithoutDownloadLink()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			List<string> messages = new List<string>();
 			withServer("4 1.02 http://www.privaza.example/download\n", () =>
 			{
@@ -225,7 +220,6 @@ namespace BackOff.Tests
 		[Fact]
 		public void CheckWithoutServerSaysItCouldNotConnect()
 		{
-			File.WriteAllText(this.prefFile, this.stubPrefs);
 			List<string> captions = new List<string>();
 			using (BackOffWin win = new BackOffWin())
 			{
