@@ -24,6 +24,8 @@ namespace BackOff.Tests
 
 		private static readonly string repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
 
+		private static readonly string browser = "\"" + repo + "/stubs/browser\" \"%1\"";
+
 		private readonly string config = Path.Combine(Path.GetTempPath(), "backoff-tests-" + Guid.NewGuid());
 
 		private readonly string prefFile;
@@ -146,7 +148,7 @@ namespace BackOff.Tests
 		[Fact]
 		public void LinksAndHelpOpenTheirPagesInTheBrowser()
 		{
-			withBrowser("\"" + repo + "/stubs/browser\" \"%1\"", () =>
+			withBrowser(browser, () =>
 			{
 				using (BackOffWin win = new BackOffWin())
 				{
@@ -176,7 +178,7 @@ namespace BackOff.Tests
 		public void NewerVersionShowsAtStartAndByHandWithItsDownloadPage()
 		{
 			List<string> messages = new List<string>();
-			withServer("4 1.10 http://www.privaza.example/download\n", () => withBrowser("\"" + repo + "/stubs/browser\" \"%1\"", () =>
+			withServer("4 1.10 http://www.privaza.example/download\n", () => withBrowser(browser, () =>
 			{
 				withDialogs(dialog =>
 				{
