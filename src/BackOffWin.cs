@@ -447,9 +447,10 @@ namespace BackOff
 				else
 				{
 					bool flag1 = false;
-					// Loading is retried for as long as it throws IOException, for example while
-					// the file is locked. This loop exits only once a load succeeds, and other
-					// exceptions go to the outer catch.
+					int tries = 0;
+					// Loading is retried, 100 ms apart, while it throws IOException, for example
+					// while the file is locked. The tenth IOException, like any other exception,
+					// goes to the outer catch.
 					while (!flag1)
 					{
 						try
@@ -460,6 +461,12 @@ namespace BackOff
 						catch (IOException oException)
 						{
 							flag1 = false;
+							tries++;
+							if (tries == 10)
+							{
+								throw;
+							}
+							System.Threading.Thread.Sleep(100);
 						}
 					}
 					// Only the presence of the key two dict levels deep is checked. Its value is

@@ -60,13 +60,21 @@ namespace BackOff.Tests
 			}
 		}
 
-		[Fact]
-		public void StartWithoutPrefsSaysSoAndShowsOn()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void StartWithoutReadablePrefsSaysSoAndShowsOn(bool locked)
 		{
-			File.Delete(this.prefFile);
+			if (!locked)
+			{
+				File.Delete(this.prefFile);
+			}
 			List<string> captions = new List<string>();
 			BackOffWin win = null;
-			withDialogs(dialog => captions.Add(dialog.Text), () => win = new BackOffWin());
+			using (locked ? File.Open(this.prefFile, FileMode.Open, FileAccess.Read, FileShare.None) : null)
+			{
+				withDialogs(dialog => captions.Add(dialog.Text), () => win = new BackOffWin());
+			}
 			Assert.Contains("iTunes Preferences", captions);
 			Assert.Equal("Backup is ON", field<Label>(win, "labelStatus").Text);
 			win.Dispose();
