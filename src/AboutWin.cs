@@ -90,8 +90,7 @@ namespace BackOff
 				{
 					if (this.components != null)
 					{
-						IDisposable disposable = this.components;
-						disposable.Dispose();
+						this.components.Dispose();
 					}
 				}
 				finally

@@ -384,7 +384,7 @@ namespace BackOff
 					this.changeControls();
 				}
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 				MessageBox.Show(this, "An error occured while BackOff was reading iTunes preferences. It seems iTunes has never been open. Please open iTunes at least ones.", "iTunes Preferences", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
@@ -397,14 +397,11 @@ namespace BackOff
 		/// </summary>
 		private void ReplaceInFile(string filePath, string searchText, string replaceText)
 		{
-			string str = null;
-			StreamWriter streamWriter = null;
-			TextReader textReader = null;
-			textReader = new StreamReader(filePath);
-			str = textReader.ReadToEnd();
+			TextReader textReader = new StreamReader(filePath);
+			string str = textReader.ReadToEnd();
 			textReader.Close();
 			str = Regex.Replace(str, searchText, replaceText);
-			streamWriter = new StreamWriter(filePath);
+			StreamWriter streamWriter = new StreamWriter(filePath);
 			streamWriter.Write(str);
 			streamWriter.Close();
 		}
@@ -433,10 +430,9 @@ namespace BackOff
 		private bool isParamDisabledInItunes(string param)
 		{
 			bool flag;
-			XmlDocument xmlDocument = null;
 			try
 			{
-				xmlDocument = new XmlDocument();
+				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.XmlResolver = null;
 				if (!File.Exists(this.prefFile))
 				{
@@ -458,9 +454,8 @@ namespace BackOff
 							xmlDocument.Load(this.prefFile);
 							flag1 = true;
 						}
-						catch (IOException oException)
+						catch (IOException)
 						{
-							flag1 = false;
 							tries++;
 							if (tries == 10)
 							{
@@ -482,7 +477,7 @@ namespace BackOff
 					}
 				}
 			}
-			catch (Exception oException2)
+			catch (Exception)
 			{
 				this.isiTunesInstalled = false;
 				MessageBox.Show(this, "An error occured while BackOff was reading iTunes preferences. It seems iTunes has never been open. Please open iTunes at least ones.", "iTunes Preferences", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -494,8 +489,7 @@ namespace BackOff
 		private bool isITunesStarted()
 		{
 			bool length;
-			Process[] processesByName = null;
-			processesByName = Process.GetProcessesByName("iTunes");
+			Process[] processesByName = Process.GetProcessesByName("iTunes");
 			if (processesByName.Length > 0)
 			{
 				length = true;
@@ -509,8 +503,7 @@ namespace BackOff
 
 		private void aboutBackOffToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			AboutWin aboutWin = null;
-			aboutWin = new AboutWin();
+			AboutWin aboutWin = new AboutWin();
 			aboutWin.ShowDialog(this);
 			aboutWin.Dispose();
 		}
@@ -532,10 +525,9 @@ namespace BackOff
 				if (this.internetConnexionExists())
 				{
 					XmlDocument xmlDocument = new XmlDocument();
-					object[] objArray = new object[] { "http://www.privaza.example/support/version_checker.php?product=", "4", "&version=", "1.02", "&sys=win" };
 					XmlReaderSettings readerSettings = new XmlReaderSettings();
 					readerSettings.DtdProcessing = DtdProcessing.Ignore;
-					using (XmlReader xmlReader = XmlReader.Create(string.Concat(objArray), readerSettings))
+					using (XmlReader xmlReader = XmlReader.Create(string.Concat("http://www.privaza.example/support/version_checker.php?product=", "4", "&version=", "1.02", "&sys=win"), readerSettings))
 					{
 						xmlDocument.Load(xmlReader);
 					}
@@ -556,7 +548,7 @@ namespace BackOff
 					throw new Exception("Connexion to www.privaza.example unavailable !");
 				}
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 				if (displayMessage)
 				{
@@ -572,14 +564,13 @@ namespace BackOff
 		private bool internetConnexionExists()
 		{
 			bool flag;
-			TcpClient tcpClient = null;
 			try
 			{
-				tcpClient = new TcpClient("www.privaza.example", 80);
+				TcpClient tcpClient = new TcpClient("www.privaza.example", 80);
 				tcpClient.Close();
 				flag = true;
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 				flag = false;
 			}
@@ -591,13 +582,12 @@ namespace BackOff
 		/// </summary>
 		private void openCheckForUpdateWin(ValueType messageID, string message, string downloadURL)
 		{
-			PrivaZa.CheckForUpdateWin checkForUpdateWin = null;
-			checkForUpdateWin = new PrivaZa.CheckForUpdateWin(messageID, message, downloadURL);
+			PrivaZa.CheckForUpdateWin checkForUpdateWin = new PrivaZa.CheckForUpdateWin(messageID, message, downloadURL);
 			checkForUpdateWin.ShowDialog(this);
 			checkForUpdateWin.Dispose();
 		}
 
-		protected  override void Dispose(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
@@ -605,8 +595,7 @@ namespace BackOff
 				{
 					if (this.components != null)
 					{
-						IDisposable disposable = this.components;
-						disposable.Dispose();
+						this.components.Dispose();
 					}
 				}
 				finally

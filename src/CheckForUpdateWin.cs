@@ -93,8 +93,7 @@ namespace PrivaZa
 				{
 					if (this.components != null)
 					{
-						IDisposable disposable = this.components;
-						disposable.Dispose();
+						this.components.Dispose();
 					}
 				}
 				finally

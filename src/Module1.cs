@@ -31,7 +31,7 @@ namespace BackOff
 				arguments = arguments.Contains("%1") ? arguments.Replace("%1", url) : (arguments + " " + url).Trim();
 				Process.Start(command.Substring(0, end).Trim('"'), arguments);
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 				MessageBox.Show(owner, "BackOff couldn't open " + url + " in your web browser.", "Web page", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
