@@ -398,11 +398,11 @@ namespace BackOff
 		private void ReplaceInFile(string filePath, string searchText, string replaceText)
 		{
 			TextReader textReader = new StreamReader(filePath);
-			string str = textReader.ReadToEnd();
+			string text = textReader.ReadToEnd();
 			textReader.Close();
-			str = Regex.Replace(str, searchText, replaceText);
+			text = Regex.Replace(text, searchText, replaceText);
 			StreamWriter streamWriter = new StreamWriter(filePath);
-			streamWriter.Write(str);
+			streamWriter.Write(text);
 			streamWriter.Close();
 		}
 
@@ -442,17 +442,17 @@ namespace BackOff
 				}
 				else
 				{
-					bool flag1 = false;
+					bool loaded = false;
 					int tries = 0;
 					// Loading is retried, 100 ms apart, while it throws IOException, for example
 					// while the file is locked. The tenth IOException, like any other exception,
 					// goes to the outer catch.
-					while (!flag1)
+					while (!loaded)
 					{
 						try
 						{
 							xmlDocument.Load(this.prefFile);
-							flag1 = true;
+							loaded = true;
 						}
 						catch (IOException)
 						{
@@ -466,8 +466,8 @@ namespace BackOff
 					}
 					// Only the presence of the key two dict levels deep is checked. Its value is
 					// never read, so a key with any value counts as disabled.
-					XmlNode xmlNodes = xmlDocument.SelectSingleNode(string.Concat("//dict/dict/key[text()='", param, "']"));
-					if (xmlNodes == null)
+					XmlNode keyNode = xmlDocument.SelectSingleNode(string.Concat("//dict/dict/key[text()='", param, "']"));
+					if (keyNode == null)
 					{
 						flag = false;
 					}
@@ -488,17 +488,17 @@ namespace BackOff
 
 		private bool isITunesStarted()
 		{
-			bool length;
+			bool isStarted;
 			Process[] processesByName = Process.GetProcessesByName("iTunes");
 			if (processesByName.Length > 0)
 			{
-				length = true;
+				isStarted = true;
 			}
 			else
 			{
-				length = false;
+				isStarted = false;
 			}
-			return length;
+			return isStarted;
 		}
 
 		private void aboutBackOffToolStripMenuItem_Click(object sender, EventArgs e)
@@ -531,16 +531,16 @@ namespace BackOff
 					{
 						xmlDocument.Load(xmlReader);
 					}
-					XmlNode itemOf = xmlDocument.SelectSingleNode("//message");
-					XmlNode xmlNodes = xmlDocument.SelectSingleNode("//available_version/download_page");
+					XmlNode messageNode = xmlDocument.SelectSingleNode("//message");
+					XmlNode downloadPageNode = xmlDocument.SelectSingleNode("//available_version/download_page");
 					// A missing message node, id attribute or download_page node throws here, and
 					// the catch below handles it.
-					int id = Convert.ToInt32(itemOf.Attributes["id"].Value);
+					int id = Convert.ToInt32(messageNode.Attributes["id"].Value);
 					// A manual check (displayMessage true) always shows the result window, even
 					// when the id is 0.
 					if (id > 0 || displayMessage)
 					{
-						this.openCheckForUpdateWin(Convert.ToInt16(id), itemOf.InnerText, xmlNodes.InnerText);
+						this.openCheckForUpdateWin(Convert.ToInt16(id), messageNode.InnerText, downloadPageNode.InnerText);
 					}
 				}
 				else
